@@ -1,0 +1,8 @@
+namespace Contacts.BusinessLayer.Model
+{
+    public class ActivityType
+    {
+        public int Id { get; set; }
+        public string Name { get; set; }
+    }
+}

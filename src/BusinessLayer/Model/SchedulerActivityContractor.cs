@@ -1,0 +1,7 @@
+namespace Contacts.BusinessLayer.Model
+{
+    public class SchedulerActivityContractor
+    {
+        public int ContractorId { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using Contacts.BusinessLayer.Model;
+
+namespace Contacts.Interfaces.Repositories
+{
+    public interface IAttachmentOperationsRepository
+    {
+        void AddBinaryToAttachment(SchedulerActivityAttachment attachment);
+        SchedulerActivityAttachment GetAttachmentWithBinaryById(int id);
+    }
+}

@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using Contacts.BusinessLayer.Model;
+
+namespace Contacts.Interfaces.Repositories
+{
+    public interface IOfferRepository
+    {
+        void SaveOfferStatuses(List<OfferStatus> offerStatuses);
+        List<StatusOfferStatusValue> GetStatusOfferStatusValues();
+        StatusOfferStatusValue GetStatusOfferStatusValueById(int id);
+        bool IsOfferStatusUsedByOffer(int id);
+        List<OfferStatus> GetOfferStatuses();
+        List<OfferStatus> GetOfferStatusesForCopy();
+        void SetOfferStatus(int offerId, int statusId);
+        OfferStatus GetOfferStatusById(int id);
+    }
+}

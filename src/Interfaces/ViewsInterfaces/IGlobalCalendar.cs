@@ -1,0 +1,10 @@
+using DevExpress.Xpf.Scheduler;
+
+namespace Contacts.Interfaces.ViewsInterfaces
+{
+    /// <summary>The one calendar of the application.</summary>
+    public interface IGlobalCalendar
+    {
+        SchedulerControl Control { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Contacts.Interfaces.ViewsInterfaces
+{
+    public interface IGlobalCalendarHelper
+    {
+        IGlobalCalendar GetGlobalCalendar();
+    }
+}
