@@ -91,8 +91,8 @@ namespace Contacts.ApplicationLayer.ApplicationServices
                 }
 
                 // Drops the trailing "; ", e.g. "Ann; Bob; " becomes "Ann; Bob". An empty
-                // collection leaves a zero-length string, and Substring(0, -2) throws there.
-                schedulerActivity.SchedulerUser = userLogin.Substring(0, userLogin.Length - 2);
+                // collection leaves the empty string.
+                schedulerActivity.SchedulerUser = userLogin.Length > 0 ? userLogin.Substring(0, userLogin.Length - 2) : userLogin;
             }
 
             return allSchedulerActivities;
@@ -139,9 +139,9 @@ namespace Contacts.ApplicationLayer.ApplicationServices
                     userLogin += "; ";
                 }
 
-                // Trims the trailing "; "; the same throw applies when the activity has no
-                // assigned users.
-                schedulerActivity.SchedulerUser = userLogin.Substring(0, userLogin.Length - 2);
+                // Trims the trailing "; "; an activity with no assigned users gets the empty
+                // string.
+                schedulerActivity.SchedulerUser = userLogin.Length > 0 ? userLogin.Substring(0, userLogin.Length - 2) : userLogin;
             }
 
             return schedulerActivities;

@@ -44,14 +44,14 @@ namespace Contacts.ApplicationLayer.ApplicationServices
             else
                 dtoList = _contactPersonsService.GetAllContactDtos().Where(x => x.IsActive).Select(MapContactToDto).ToList();
             
-            // The blank row is inserted before filtering, so it goes through the same contractor
-            // check as the real rows.
+            // The blank row is inserted after filtering, so the contractor check cannot drop it.
+            dtoList = FilterContacts(dtoList);
             if (firstRowEmpty)
             {
                 dtoList.Insert(0, new ContactDTO());
             }
 
-            return FilterContacts(dtoList);
+            return dtoList;
         }
 
         public List<Contact> GetAllContacts()
