@@ -20,12 +20,6 @@ namespace Contacts.Tests
 
         private ICalendarApplicationService Service => _host.Resolve<ICalendarApplicationService>();
 
-        /// <summary>The scheduler's XML form of the assigned users' ids.</summary>
-        public static string UserIds(params int[] ids)
-        {
-            return "<ResourceIds>" + string.Concat(ids.Select(x => $"<ResourceId Value=\"{x}\" />")) + "</ResourceIds>";
-        }
-
         /// <summary>Saves an activity of the given day with contacts of the given owners.</summary>
         private int Save(string subject, int day, string userIds, int contractorId, params int[] contactOwners)
         {
@@ -49,7 +43,7 @@ namespace Contacts.Tests
         [Fact]
         public void SavesAnActivityWithItsRowsAndStoresOnlyNewAttachments()
         {
-            var id = Save("Spotkanie", 14, UserIds(1, 2), 10, 1);
+            var id = Save("Spotkanie", 14, TestHost.UserIds(1, 2), 10, 1);
             var activity = Service.GetSchedulerActivity(id);
             activity.Attachments.Add(NewAttachment("umowa.pdf", 2, 1));
             Service.SaveSchedulerActivity(activity);
@@ -78,8 +72,8 @@ namespace Contacts.Tests
         [Fact]
         public void ListsTheActivitiesThatThePermissionsAllowWithTheirUsersNames()
         {
-            Save("Anny", 14, UserIds(1, 2), 10, 1);
-            Save("Boba", 15, UserIds(2, 3), 20, 1, 2);
+            Save("Anny", 14, TestHost.UserIds(1, 2), 10, 1);
+            Save("Boba", 15, TestHost.UserIds(2, 3), 20, 1, 2);
             Save("Bez kontaktów", 16, null, 20);
 
             Assert.Equal(new[] { "Anny: anna; bob", "Boba: bob; cezary", "Bez kontaktów: " },
@@ -98,8 +92,8 @@ namespace Contacts.Tests
         [Fact]
         public void ListsTheActivitiesOfAContractor()
         {
-            Save("Alfa", 14, UserIds(2, 1), 10);
-            Save("Beta", 15, UserIds(1), 20);
+            Save("Alfa", 14, TestHost.UserIds(2, 1), 10);
+            Save("Beta", 15, TestHost.UserIds(1), 20);
             Save("Alfa bez osób", 16, "", 10);
 
             Assert.Equal(new[] { "Alfa: bob; anna", "Alfa bez osób: " },
@@ -109,7 +103,7 @@ namespace Contacts.Tests
         [Fact]
         public void RemovesAnActivityWithItsAttachments()
         {
-            var id = Save("Spotkanie", 14, UserIds(1), 10, 1);
+            var id = Save("Spotkanie", 14, TestHost.UserIds(1), 10, 1);
             var activity = Service.GetSchedulerActivity(id);
             activity.Attachments.Add(NewAttachment("umowa.pdf", 1, 1));
             Service.SaveSchedulerActivity(activity);

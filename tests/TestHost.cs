@@ -1,12 +1,13 @@
 using System;
 using System.Collections.Generic;
-using Contacts.ApplicationLayer.ApplicationServices;
+using System.Linq;
+using Contacts.ApplicationLayer;
 using Contacts.DAL;
-using Contacts.Interfaces.ApplicationServices;
-using Contacts.Interfaces.Repositories;
+using Prism.Events;
 using Sage.PL.Common.Business.Interfaces.ContactPersons;
 using Sage.PL.Common.Business.Interfaces.ContactPersons.DTO;
 using Sage.PL.Common.Business.Interfaces.ContactPersons.Enums;
+using Sage.PL.Common.Interfaces;
 using Sage.PL.Common.Interfaces.CardIndex;
 using Sage.PL.Users.Interfaces.DTO;
 using Sage.PL.Users.Interfaces.Services;
@@ -19,7 +20,7 @@ namespace Contacts.Tests
 {
     /// <summary>
     /// Does the host's part for a test: a new database, the host's stand-ins with three users (the
-    /// third inactive) and three contact persons, Anna logged in, and the module's classes.
+    /// third inactive) and three contact persons, Anna logged in, and the module started.
     /// </summary>
     public class TestHost
     {
@@ -29,13 +30,14 @@ namespace Contacts.Tests
 
         public readonly IUnityContainer Container = new UnityContainer();
         public readonly CardIndexFeaturesSwitch CardIndex = new CardIndexFeaturesSwitch();
+        public readonly ShowMessage Messages = new ShowMessage();
+        public readonly EventAggregator Events = new EventAggregator();
 
         public TestHost()
         {
             using (var db = new ContactsDbContext())
             {
                 db.Database.EnsureDeleted();
-                db.Database.EnsureCreated();
             }
 
             Container.RegisterInstance<IUsersService>(new UsersService(new[] { Anna, Bob }, new[] { Cezary }))
@@ -54,14 +56,9 @@ namespace Contacts.Tests
                     },
                     new ContractorContactPersonDTO { Id = 2, FirstName = "Ewa", SurName = "Nowak", Name = "Beta", ContractorId = 20, IsActive = true, IsAnonymized = true },
                     new ContractorContactPersonDTO { Id = 3, FirstName = "Piotr", SurName = "Lis", Name = "Alfa", ContractorId = 10 }));
+            Container.RegisterInstance<IShowMessage>(Messages).RegisterInstance<IEventAggregator>(Events);
             Permit(true, _ => true);
-            Container.RegisterType<IAttachmentOperationsRepository, AttachmentOperationsRepository>()
-                .RegisterType<ICalendarRepository, CalendarRepository>()
-                .RegisterType<IOfferRepository, OfferRepository>()
-                .RegisterType<IContractorService, ContractorService>()
-                .RegisterType<IContactsApplicationAdapter, ContactsApplicationAdapter>()
-                .RegisterType<ICalendarApplicationService, CalendarApplicationService>()
-                .RegisterType<IOfferStatusService, OfferStatusService>();
+            new ContactsModule().Initialize(Container);
         }
 
         /// <summary>Sets the permissions of the services resolved after it.</summary>
@@ -71,6 +68,12 @@ namespace Contacts.Tests
         }
 
         public T Resolve<T>() => Container.Resolve<T>();
+
+        /// <summary>The scheduler's XML form of the assigned users' ids.</summary>
+        public static string UserIds(params int[] ids)
+        {
+            return "<ResourceIds>" + string.Concat(ids.Select(x => $"<ResourceId Value=\"{x}\" />")) + "</ResourceIds>";
+        }
 
         /// <summary>Stores rows that the host or an administrator would hold.</summary>
         public static void Add(params object[] rows)

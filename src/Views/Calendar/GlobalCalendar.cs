@@ -1,0 +1,10 @@
+using Contacts.Interfaces.ViewsInterfaces;
+using DevExpress.Xpf.Scheduler;
+
+namespace Contacts.ApplicationLayer.Views.Calendar
+{
+    public class GlobalCalendar : IGlobalCalendar
+    {
+        public SchedulerControl Control { get; } = new SchedulerControl();
+    }
+}
