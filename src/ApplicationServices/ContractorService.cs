@@ -30,7 +30,7 @@ namespace Contacts.ApplicationLayer.ApplicationServices
 
         public string GetContractorName(int id)
         {
-            return GetAllContractors().FirstOrDefault(x => x.Id == id)?.Name;
+            return _contactPersonsService.GetAllContactDtos().FirstOrDefault(x => x.ContractorId == id)?.Name;
         }
     }
 }
