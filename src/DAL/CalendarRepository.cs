@@ -27,20 +27,19 @@ namespace Contacts.DAL
         /// </summary>
         public int SaveSchedulerActivity(SchedulerActivity schedulerActivity)
         {
-            if (schedulerActivity.Id != 0)
+            using (var db = new ContactsDbContext())
+            using (var transaction = db.Database.BeginTransaction())
             {
-                using (var db = new ContactsDbContext())
+                if (schedulerActivity.Id != 0)
                 {
+                    // Saved deletions are no longer tracked, so the rows below cannot clash with them.
                     var keptAttachments = schedulerActivity.Attachments.Select(x => x.Id).ToList();
                     db.RemoveRange(RowsOf<SchedulerActivityContact>(db, schedulerActivity.Id));
                     db.RemoveRange(RowsOf<SchedulerActivityContractor>(db, schedulerActivity.Id));
                     db.RemoveRange(RowsOf<SchedulerActivityAttachment>(db, schedulerActivity.Id).Where(x => !keptAttachments.Contains(x.Id)));
                     db.SaveChanges();
                 }
-            }
 
-            using (var db = new ContactsDbContext())
-            {
                 db.AddRange(schedulerActivity.SchedulerAppointmentContacts);
                 db.AddRange(schedulerActivity.SchedulerAppointmentContractors);
                 db.Update(schedulerActivity);
@@ -50,6 +49,7 @@ namespace Contacts.DAL
                 }
 
                 db.SaveChanges();
+                transaction.Commit();
                 return schedulerActivity.Id;
             }
         }
