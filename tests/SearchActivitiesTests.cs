@@ -87,7 +87,12 @@ namespace Contacts.Tests
             Assert.Equal(new[] { "Alfa" }, Search(x => x.Contact = x.ContactsSource.First(c => c.Id == 1)));
             Assert.Equal(new[] { "Beta" }, Search(x => x.Contractor = x.ContractorsSource.First(c => c.Id == 20)));
             Assert.Equal(new[] { "Beta" }, Search(x => x.User = x.UsersSource.First(u => u.Id == 2)));
-            Assert.Equal(new[] { "Beta" }, Search(x => x.ActivityType = x.ActivityTypesSource.First(t => t.Id == 2)));
+            SearchActivitiesViewModel form = null;
+            Assert.Equal(new[] { "Beta" }, Search(x => (form = x).ActivityType = x.ActivityTypesSource.First(t => t.Id == 2)));
+            // A submitted query keeps its values when the form is cleared before the list reloads.
+            form.ClearFieldsCommand.Execute(null);
+            _host.Events.GetEvent<PubSubEvent<AppointmentsChangedEvent>>().Publish(new AppointmentsChangedEvent());
+            Assert.Equal(new[] { "Beta" }, Found());
             Assert.Equal(new[] { "Alfa" }, Search(x => x.Status = nameof(Status.Zaplanowana)));
             Assert.Equal(new[] { "Później" }, Search(x =>
             {
@@ -117,6 +122,12 @@ namespace Contacts.Tests
             form.Contractor = form.ContractorsSource.Last();
             form.ClearFieldsCommand.Execute(null);
             Assert.Equal((2, false, 0, true), (form.Contact.Id, form.CanEditContact, form.Contractor.Id, form.CanEditContractor));
+
+            // Locked to a user whom the current user may not list, the form still searches for that user.
+            _host.Permit(true, x => !x.Contains("1010"));
+            _results.SearchFormSettingsArgs.HardwiredSearchField = "SchedulerUser";
+            _results.SearchFormSettingsArgs.HardwiredObject = TestHost.Bob;
+            Assert.Equal(new[] { "Beta" }, Search());
         }
 
         [Fact]

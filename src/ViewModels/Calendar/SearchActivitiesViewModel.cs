@@ -295,9 +295,10 @@ namespace Contacts.ApplicationLayer.ViewModels.Calendar
         }
 
         /// <summary>
-        /// Locks one filter field to a fixed object from the caller. If the object is missing or
-        /// not in the source list, the field becomes null and PrepeareQuery would then fail
-        /// dereferencing it.
+        /// Locks one filter field to a fixed object from the caller. A user missing from the user
+        /// list (which may hold only the current user) is still locked as given. A missing contact
+        /// or contractor, or one not in its source list, leaves the field null and PrepeareQuery
+        /// would then fail dereferencing it.
         /// </summary>
         public void SetFileterAction(SearchFormSettingsArgs args)
         {
@@ -318,7 +319,8 @@ namespace Contacts.ApplicationLayer.ViewModels.Calendar
             else if (args.HardwiredSearchField == "SchedulerUser")
             {
                 User user = args.HardwiredObject as User;
-                User = UsersSource.FirstOrDefault(x => user != null && x.Id == user.Id);
+                User = UsersSource.FirstOrDefault(x => user != null && x.Id == user.Id)
+                    ?? (user == null ? null : new SchedulerUser { Id = user.Id, UserName = user.Name });
                 CanEditUser = false;
             }
         }
@@ -332,6 +334,13 @@ namespace Contacts.ApplicationLayer.ViewModels.Calendar
         {
             var criteriaList = new List<Predicate<SchedulerActivity>>();
             var currentUser = _loginService.CurrentUser;
+            // The predicates run again on each reload, so they take the form's values as they
+            // were when it was submitted, not as later edits leave them.
+            var status = Status;
+            var activityTypeId = ActivityType.Id;
+            var contactId = Contact.Id;
+            var contractorId = Contractor.Id;
+            var userId = User.Id;
 
             // Without this permission only activities the current user owns or is listed on are
             // kept; the custom field is assumed to be a List<object> holding user ids.
@@ -342,31 +351,29 @@ namespace Contacts.ApplicationLayer.ViewModels.Calendar
 
             if (!string.IsNullOrEmpty(Status))
             {
-                criteriaList.Add(a => a.Status.ToString() == Status);
+                criteriaList.Add(a => a.Status.ToString() == status);
             }
 
             if (ActivityType.Id != -1)
             {
-                // The lambdas read the properties when evaluated, not when created, so later edits
-                // to this form change an already submitted query on the next reload.
-                criteriaList.Add(a => a.ActivityType.Id == ActivityType.Id);
+                criteriaList.Add(a => a.ActivityType.Id == activityTypeId);
             }
 
             if (Contact.Id != 0)
             {
-                criteriaList.Add(a => a.SchedulerAppointmentContacts.Any(x => x.ContactId == Contact.Id));
+                criteriaList.Add(a => a.SchedulerAppointmentContacts.Any(x => x.ContactId == contactId));
             }
 
             if (Contractor.Id != 0)
             {
-                criteriaList.Add(a => a.SchedulerAppointmentContractors.Any(x => x.ContractorId == Contractor.Id));
+                criteriaList.Add(a => a.SchedulerAppointmentContractors.Any(x => x.ContractorId == contractorId));
             }
 
             // The user filter matches only the attendee list in the custom field, not
             // SchedulerUserId.
             if (User.Id != 0)
             {
-                criteriaList.Add(a => ((List<object>)a.SchedulerUsersCustomField).Contains(User.Id));
+                criteriaList.Add(a => ((List<object>)a.SchedulerUsersCustomField).Contains(userId));
             }
 
             _searchArgs.ReloadActivityListAction(DateFrom, DateTo, criteriaList);
