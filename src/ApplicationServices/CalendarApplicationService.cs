@@ -257,7 +257,7 @@ namespace Contacts.ApplicationLayer.ApplicationServices
                 UsersString = MapUsersToString((List<object>)x.SchedulerUsersCustomField),
                 Type = x.Type,
                 AppointmentKey = keys[x.Id]
-            }); ;
+            });
         }
 
         /// <summary>

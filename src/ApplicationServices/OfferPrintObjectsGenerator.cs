@@ -135,8 +135,7 @@ namespace Contacts.ApplicationLayer.ApplicationServices
         {
             if (this.listArticleExtendedType == null)
             {
-                Type genericListType = typeof(List<>);
-                this.listArticleExtendedType = genericListType.MakeGenericType(this.GetArticleExtendedType());
+                this.listArticleExtendedType = typeof(List<>).MakeGenericType(this.GetArticleExtendedType());
             }
 
             return this.listArticleExtendedType;
@@ -211,11 +210,10 @@ namespace Contacts.ApplicationLayer.ApplicationServices
 
             foreach (ReportField propertyData in dynamicPropertiesData)
             {
-                    AddDynamicProperty(propertyData, typeBuilder);
+                AddDynamicProperty(propertyData, typeBuilder);
             }
 
-            Type type = typeBuilder.CreateType();
-            return type;
+            return typeBuilder.CreateType();
         }
 
         private void AddDynamicProperty(ReportField propertyData, TypeBuilder typeBuilder)
