@@ -10,7 +10,6 @@ using Contacts.BusinessLayer.Model;
 using Contacts.Interfaces.ApplicationServices;
 using Contacts.Interfaces.Events;
 using Contacts.Interfaces.ViewsInterfaces;
-using DevExpress.Xpf.Scheduler;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraScheduler.Internal.Implementations;
 using Prism.Commands;
@@ -116,9 +115,7 @@ namespace Contacts.ApplicationLayer.ViewModels.Calendar
         /// </summary>
         private AppointmentBaseCollection GetAppointments()
         {
-            SchedulerControl calendarControl = _calendar.Control;
-            TimeInterval timeInterval = new TimeInterval(_dateFrom, _dateTo);
-            return calendarControl.Storage.GetAppointments(timeInterval);
+            return _calendar.Control.Storage.GetAppointments(new TimeInterval(_dateFrom, _dateTo));
         }
         public void OnLoaded()
         {

@@ -28,7 +28,7 @@ namespace Contacts.ApplicationLayer.ViewModels.Calendar
         private readonly IModulePermissionManager _modulePermissionManager;
         private readonly IShowMessage _showMessage;
         private SearchFormSettingsArgs _searchArgs;
-        private ContractorDTO _contactor;
+        private ContractorDTO _contractor;
         private bool _canEditContractor;
         private ContactDTO _contact;
         private bool _canEditContact;
@@ -151,10 +151,10 @@ namespace Contacts.ApplicationLayer.ViewModels.Calendar
 
         public ContractorDTO Contractor
         {
-            get => _contactor;
+            get => _contractor;
             set
             {
-                _contactor = value;
+                _contractor = value;
                 OnPropertyChanged(nameof(Contractor));
             }
         }
